@@ -1,0 +1,23 @@
+#pragma warning disable 282
+
+namespace std
+{
+    using global::System;
+    using global::System.Security;
+    using global::System.Runtime.InteropServices;
+    using global::System.Runtime.CompilerServices;
+
+    /// <summary>
+    /// The fixed 16-byte size matches the native exception_ptr layout; the managed field only
+    /// reserves that space.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Size = 16)]
+    [NativeCppClass]
+    internal unsafe struct exception_ptr
+        {
+        private System.Int64 atr;
+
+        [SpecialName]
+        public static void DestroyExceptionPtr(exception_ptr* A_0) { Module1.@__ExceptionPtrDestroy(A_0); }
+    }
+}
