@@ -1,0 +1,13 @@
+namespace msclr {
+namespace interop {
+
+internal partial class UnicodeStringMarshaler {
+/// <summary>
+/// Frees the buffer that the constructor got from StringToHGlobalUni; a zero pointer is left alone.
+/// </summary>
+private void asx() {global::System.Runtime.InteropServices.Marshal.FreeHGlobal(_ip);
+_ip = global::System.IntPtr.Zero;
+global::System.GC.KeepAlive((global::System.Object)this);}
+}// UnicodeStringMarshaler
+}// interop
+}// msclr
