@@ -1,6 +1,5 @@
 namespace Diagnostic
 {
-    using System;
     using System.Collections.Concurrent;
 
     using Dword = System.UInt32;

@@ -6,7 +6,6 @@ internal partial class UnicodeStringMarshaler {
 /// Frees the buffer that the constructor got from StringToHGlobalUni; a zero pointer is left alone.
 /// </summary>
 private void asx() {global::System.Runtime.InteropServices.Marshal.FreeHGlobal(_ip);
-_ip = global::System.IntPtr.Zero;
 global::System.GC.KeepAlive((global::System.Object)this);}
 }// UnicodeStringMarshaler
 }// interop
