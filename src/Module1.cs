@@ -12,7 +12,7 @@ internal static unsafe partial class Module1
     /// <summary>
     /// Constructs the test object in the memory it is given and returns that same pointer.
     /// </summary>
-    public static TestEvent* apt(TestEvent* A_0)
+    public static TestEvent* ConstructTestEvent(TestEvent* A_0)
     {
         *A_0 = new TestEvent();
         return A_0;

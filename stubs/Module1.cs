@@ -24,7 +24,7 @@ internal static unsafe partial class Module1
     /// <summary>
     /// operator delete[]; a null pointer is left alone.
     /// </summary>
-    public static void ast(void* ptr)
+    public static void deleteArray(void* ptr)
     {
         Marshal.FreeHGlobal((IntPtr)ptr);
     }

@@ -69,7 +69,7 @@ namespace TouchPadDiag
                 // When allocation returns null, construction is skipped and the stored test
                 // pointer stays null.
                 if (touchPadTest != null)
-                    constructed = Module1.apt(touchPadTest);
+                    constructed = Module1.ConstructTestEvent(touchPadTest);
                 done = true;
             }
             finally

@@ -16,22 +16,22 @@ public static global::System.Boolean _Needs_Context = true;
 }// context_node_base
 
 /// <summary>
-/// Owns a native byte buffer and releases it through Module1.ast on disposal.
+/// Owns a native byte buffer and releases it through Module1.deleteArray on disposal.
 /// </summary>
 internal class NativeBufferHandle : context_node_base, global::System.IDisposable {
 private unsafe global::System.SByte* _ptr;
 
-private unsafe void DestroyBuffer() {Module1.ast((void*)_ptr);
+private unsafe void DestroyBuffer() {Module1.deleteArray((void*)_ptr);
 // KeepAlive keeps this object reachable until the native call returns, so the finalizer cannot run
 // while the pointer is in use.
 global::System.GC.KeepAlive((global::System.Object)this);}
 
-private unsafe void FinalizeBuffer() {Module1.ast((void*)_ptr);
+private unsafe void FinalizeBuffer() {Module1.deleteArray((void*)_ptr);
 global::System.GC.KeepAlive((global::System.Object)this);}
 
 /// <summary>
-/// Both paths hand the same pointer to Module1.ast, so the buffer is released whether disposal is
-/// explicit or comes from finalization.
+/// Both paths hand the same pointer to Module1.deleteArray, so the buffer is released whether
+/// disposal is explicit or comes from finalization.
 /// </summary>
 protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] global::System.Boolean A_0) {if (A_0) {DestroyBuffer();
 }else {FinalizeBuffer();
@@ -55,11 +55,11 @@ _ip =  _to;
 *( _to_object ) = (global::System.Char *)_ip.ToPointer();
 global::System.GC.KeepAlive((global::System.Object)this);}
 
-private void FinalizeString() {asx();
+private void FinalizeString() {DestroyString();
 }
 
-protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] global::System.Boolean A_0) {if (A_0) {asx();
-}else {asx();
+protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] global::System.Boolean A_0) {if (A_0) {DestroyString();
+}else {DestroyString();
 }
  GC.KeepAlive((global::System.Object)this);}
 

@@ -5,7 +5,7 @@ internal partial class UnicodeStringMarshaler {
 /// <summary>
 /// Frees the buffer that the constructor got from StringToHGlobalUni; a zero pointer is left alone.
 /// </summary>
-private void asx() {global::System.Runtime.InteropServices.Marshal.FreeHGlobal(_ip);
+private void DestroyString() {global::System.Runtime.InteropServices.Marshal.FreeHGlobal(_ip);
 global::System.GC.KeepAlive((global::System.Object)this);}
 }// UnicodeStringMarshaler
 }// interop
