@@ -12,9 +12,9 @@ internal static unsafe partial class Module1
     /// <summary>
     /// Constructs the test object in the memory it is given and returns that same pointer.
     /// </summary>
-    public static TestEvent* ConstructTestEvent(TestEvent* A_0)
+    public static TestEvent* ConstructTestEvent(TestEvent* memory)
     {
-        *A_0 = new TestEvent();
-        return A_0;
+        *memory = new TestEvent();
+        return memory;
     }
 }// Module1

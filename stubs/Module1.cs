@@ -32,8 +32,8 @@ internal static unsafe partial class Module1
     /// <summary>
     /// The exception_ptr destructor: clears the pointer it is given.
     /// </summary>
-    public static void __ExceptionPtrDestroy(std.exception_ptr* A_0)
+    public static void __ExceptionPtrDestroy(std.exception_ptr* ptr)
     {
-        *A_0 = default(std.exception_ptr);
+        *ptr = default(std.exception_ptr);
     }
 }// Module1

@@ -33,7 +33,7 @@ global::System.GC.KeepAlive((global::System.Object)this);}
 /// Both paths hand the same pointer to Module1.deleteArray, so the buffer is released whether
 /// disposal is explicit or comes from finalization.
 /// </summary>
-protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] global::System.Boolean A_0) {if (A_0) {DestroyBuffer();
+protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] global::System.Boolean disposing) {if (disposing) {DestroyBuffer();
 }else {FinalizeBuffer();
 }
  GC.KeepAlive((global::System.Object)this);}
@@ -58,7 +58,7 @@ global::System.GC.KeepAlive((global::System.Object)this);}
 private void FinalizeString() {DestroyString();
 }
 
-protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] global::System.Boolean A_0) {if (A_0) {DestroyString();
+protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] global::System.Boolean disposing) {if (disposing) {DestroyString();
 }else {DestroyString();
 }
  GC.KeepAlive((global::System.Object)this);}
@@ -95,7 +95,7 @@ if (i != null) {i.Dispose();
 /// Cleanup runs only on explicit disposal, since the finalizer path must not touch other managed
 /// objects that may already be finalized.
 /// </summary>
-protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] global::System.Boolean A_0) {if (A_0) {CleanUp();
+protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] global::System.Boolean disposing) {if (disposing) {CleanUp();
 }
  }
 

@@ -15,9 +15,9 @@ namespace std
     [NativeCppClass]
     internal unsafe struct exception_ptr
         {
-        private System.Int64 atr;
+        private System.Int64 _data;
 
         [SpecialName]
-        public static void DestroyExceptionPtr(exception_ptr* A_0) { Module1.@__ExceptionPtrDestroy(A_0); }
+        public static void DestroyExceptionPtr(exception_ptr* ptr) { Module1.__ExceptionPtrDestroy(ptr); }
     }
 }
