@@ -6,7 +6,7 @@ internal partial class UnicodeStringMarshaler {
 /// Frees the buffer that the constructor got from StringToHGlobalUni; a zero pointer is left alone.
 /// </summary>
 private void DestroyString() {global::System.Runtime.InteropServices.Marshal.FreeHGlobal(_ip);
-global::System.GC.KeepAlive((global::System.Object)this);}
+global::System.GC.KeepAlive(this);}
 }// UnicodeStringMarshaler
 }// interop
 }// msclr

@@ -21,13 +21,13 @@ public static global::System.Boolean _Needs_Context = true;
 internal class NativeBufferHandle : context_node_base, global::System.IDisposable {
 private unsafe global::System.SByte* _ptr;
 
-private unsafe void DestroyBuffer() {Module1.deleteArray((void*)_ptr);
+private unsafe void DestroyBuffer() {Module1.deleteArray(_ptr);
 // KeepAlive keeps this object reachable until the native call returns, so the finalizer cannot run
 // while the pointer is in use.
-global::System.GC.KeepAlive((global::System.Object)this);}
+global::System.GC.KeepAlive(this);}
 
-private unsafe void FinalizeBuffer() {Module1.deleteArray((void*)_ptr);
-global::System.GC.KeepAlive((global::System.Object)this);}
+private unsafe void FinalizeBuffer() {Module1.deleteArray(_ptr);
+global::System.GC.KeepAlive(this);}
 
 /// <summary>
 /// Both paths hand the same pointer to Module1.deleteArray, so the buffer is released whether
@@ -36,11 +36,11 @@ global::System.GC.KeepAlive((global::System.Object)this);}
 protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] global::System.Boolean disposing) {if (disposing) {DestroyBuffer();
 }else {FinalizeBuffer();
 }
- GC.KeepAlive((global::System.Object)this);}
+ GC.KeepAlive(this);}
 
 public void Dispose() {Dispose(true);
-global::System.GC.SuppressFinalize((global::System.Object)this);
-global::System.GC.KeepAlive((global::System.Object)this);}
+global::System.GC.SuppressFinalize(this);
+global::System.GC.KeepAlive(this);}
 }// NativeBufferHandle
 
 internal partial class UnicodeStringMarshaler : context_node_base, global::System.IDisposable {
@@ -53,7 +53,7 @@ private global::System.IntPtr _ip;
 public unsafe UnicodeStringMarshaler(global::System.Char** _to_object, global::System.String _from_object) {global::System.IntPtr _to = global::System.Runtime.InteropServices.Marshal.StringToHGlobalUni(_from_object);
 _ip =  _to;
 *( _to_object ) = (global::System.Char *)_ip.ToPointer();
-global::System.GC.KeepAlive((global::System.Object)this);}
+global::System.GC.KeepAlive(this);}
 
 private void FinalizeString() {DestroyString();
 }
@@ -61,11 +61,11 @@ private void FinalizeString() {DestroyString();
 protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] global::System.Boolean disposing) {if (disposing) {DestroyString();
 }else {DestroyString();
 }
- GC.KeepAlive((global::System.Object)this);}
+ GC.KeepAlive(this);}
 
 public void Dispose() {Dispose(true);
-global::System.GC.SuppressFinalize((global::System.Object)this);
-global::System.GC.KeepAlive((global::System.Object)this);}
+global::System.GC.SuppressFinalize(this);
+global::System.GC.KeepAlive(this);}
 }// UnicodeStringMarshaler
 
 /// <summary>
@@ -100,7 +100,7 @@ protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAs
  }
 
 public void Dispose() {Dispose(true);
-global::System.GC.SuppressFinalize((global::System.Object)this);
+global::System.GC.SuppressFinalize(this);
 }
 }// marshal_context
 }// interop
