@@ -94,12 +94,10 @@ namespace TouchPadDiag
         public bool RunTest(int test, string devId)
         {
                 bool passed = false;
-                Exception e = null;
 
             // Results are cleared first so a caller never reads the outcome of an earlier run.
             TestResults = string.Empty;
             IntPtr tmpId = Marshal.StringToHGlobalAnsi(devId);
-            sbyte* id = (sbyte*)tmpId.ToPointer();
 
             //test doesn't currently use the test id to run the correct test
             m_mut.WaitOne();
@@ -109,10 +107,8 @@ namespace TouchPadDiag
                 // device id is marshalled but never passed to Run.
                 passed = m_touchPadTest[0].Run(test, 0, IntPtr.Zero) != 0;
             }
-            catch (Exception E)
+            catch (Exception e)
             {
-                e = E;
-
                 Console.WriteLine(e.Message);
                 // The mutex and the ANSI buffer must be released here as well, because this path
                 // returns early and skips the release below.
