@@ -50,8 +50,7 @@ private global::System.IntPtr _ip;
 /// StringToHGlobalUni copies the string into unmanaged memory as UTF-16 with a terminating null; a
 /// null string yields a zero pointer.
 /// </summary>
-public unsafe UnicodeStringMarshaler(global::System.Char** _to_object, global::System.String _from_object) {global::System.IntPtr _to = global::System.Runtime.InteropServices.Marshal.StringToHGlobalUni(_from_object);
-_ip =  _to;
+public unsafe UnicodeStringMarshaler(global::System.Char** _to_object, global::System.String _from_object) {_ip = global::System.Runtime.InteropServices.Marshal.StringToHGlobalUni(_from_object);
 *( _to_object ) = (global::System.Char *)_ip.ToPointer();
 global::System.GC.KeepAlive(this);}
 
